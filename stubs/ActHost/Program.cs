@@ -53,6 +53,7 @@ namespace ActHost
             Control label = form.Controls["lblData"];
             Button button = (Button)form.Controls["btnAddData2Act7"];
             string sLine;
+            Application.DoEvents();
             while ((sLine = commands.ReadLine()) != null)
             {
                 label.Text = sLine;
