@@ -50,10 +50,10 @@ namespace Act.Framework
         /// </summary>
         public void LogOn(string sDatabasePath)
         {
-            foreach (string sLine in File.ReadAllLines(sDatabasePath).Where(l => l.Trim().Length > 0))
+            foreach (string sLine in File.ReadAllLines(sDatabasePath).Select(l => l.Trim()).Where(l => l.Length > 0))
             {
-                int nSpace = sLine.Trim().IndexOf(' ');
-                AllContacts.Add(new Contact(new Guid(sLine.Trim().Substring(0, nSpace)), DateTime.Parse(sLine.Trim().Substring(nSpace + 1))));
+                int nSpace = sLine.IndexOf(' ');
+                AllContacts.Add(new Contact(new Guid(sLine.Substring(0, nSpace)), DateTime.Parse(sLine.Substring(nSpace + 1))));
             }
             ActDatabase = new ActDatabase { DatabasePath = Path.GetFullPath(sDatabasePath) };
             CurrentUser = new User { UserLogOn = Environment.UserName };
@@ -128,7 +128,7 @@ namespace Act.Framework
             {
                 throw new ArgumentException("Unknown column " + name);
             }
-            return new CriteriaColumn(name);
+            return new CriteriaColumn();
         }
 
         /// <summary>
@@ -281,23 +281,18 @@ namespace Act.Framework.Lookups
 
     public class CriteriaColumn
     {
-        internal CriteriaColumn(string name)
+        internal CriteriaColumn()
         {
-            Name = name;
         }
-
-        public string Name { get; }
     }
 
     public class Criteria
     {
-        private readonly OperatorEnum m_Operator;
         private readonly string m_Value;
 
         public Criteria(LogicalOperator logicalOperator, int openParentheses, int closeParentheses, CriteriaColumn column, OperatorEnum op, string value)
         {
             LogicalOperator = logicalOperator;
-            m_Operator = op;
             m_Value = value;
         }
 
@@ -419,13 +414,11 @@ namespace Act.Framework.SupplementalFiles
 
     public class Attachment
     {
-        internal Attachment(string path, string displayName)
+        internal Attachment(string displayName)
         {
-            Path = path;
             DisplayName = displayName;
         }
 
-        public string Path { get; }
         public string DisplayName { get; }
     }
 
@@ -433,7 +426,7 @@ namespace Act.Framework.SupplementalFiles
     {
         public Attachment CreateAttachment(AttachmentMate mate, string path, string displayName, bool copy)
         {
-            return new Attachment(path, displayName);
+            return new Attachment(displayName);
         }
     }
 }
