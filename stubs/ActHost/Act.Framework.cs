@@ -50,11 +50,9 @@ namespace Act.Framework
         /// </summary>
         public void LogOn(string sDatabasePath)
         {
-            foreach (string sLine in File.ReadAllLines(sDatabasePath).Select(l => l.Trim()).Where(l => l.Length > 0))
-            {
-                int nSpace = sLine.IndexOf(' ');
-                AllContacts.Add(new Contact(new Guid(sLine.Substring(0, nSpace)), DateTime.Parse(sLine.Substring(nSpace + 1))));
-            }
+            AllContacts.AddRange(File.ReadAllLines(sDatabasePath).Select(l => l.Trim()).Where(l => l.Length > 0)
+                .Select(l => new Contact(new Guid(l.Substring(0, l.IndexOf(' '))), DateTime.Parse(l.Substring(l.IndexOf(' ') + 1))))
+                .ToList());
             ActDatabase = new ActDatabase { DatabasePath = Path.GetFullPath(sDatabasePath) };
             CurrentUser = new User { UserLogOn = Environment.UserName };
             IsLoggedOn = true;
