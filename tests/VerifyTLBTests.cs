@@ -158,8 +158,8 @@ namespace Tests
         public void OffersTheInteropDownloadWhenAnErrorEscapesTheChecks()
         {
             // No opener for links can be started here, so OK on the runtime warning throws into
-            // Main's catch.
-            List<string> boxes = RunMain(new string[0], DialogResult.OK, DialogResult.Cancel);
+            // Main's catch. No spreadsheet version was recorded, so OK there has no link to open.
+            List<string> boxes = RunMain(new string[0], DialogResult.OK, DialogResult.OK);
             Assert.Equal(2, boxes.Count);
             Assert.StartsWith("Download PIA'S: Microsoft Excel PIA's may not present", boxes[1]);
         }

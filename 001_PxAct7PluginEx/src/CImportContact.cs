@@ -31,6 +31,7 @@ namespace PxAct7PluginEx
 
 		public const uint DUPLEX = 0x00000003; 
 		public const uint FILE_FLAG_OVERLAPPED = 0x40000000; 
+		public const int ERROR_PIPE_CONNECTED = 535; 
 
 		public const string PIPE_NAME = "\\\\.\\pipe\\dalroVel"; 
 		public const int BUFFER_SIZE = 256; 
@@ -57,14 +58,14 @@ namespace PxAct7PluginEx
 		}
 
 		/// <summary>
-		/// Creates a duplex, overlapped pipe in byte mode (pipe mode 0), with unlimited instances
+		/// Creates a duplex, blocking pipe in byte mode (pipe mode 0), with unlimited instances
 		/// and 256-byte buffers. Returns null when creation fails.
 		/// </summary>
 		public SafeFileHandle InitializePipeConn()
 		{
 			// create pipe
 			SafeFileHandle clientPipeHandle = CreateNamedPipe(
-				PIPE_NAME, DUPLEX | FILE_FLAG_OVERLAPPED,
+				PIPE_NAME, DUPLEX,
 				0, 255, BUFFER_SIZE, 
 				BUFFER_SIZE, 0, IntPtr.Zero );
 			if ( !clientPipeHandle.IsInvalid ) 
@@ -158,17 +159,20 @@ namespace PxAct7PluginEx
 		{
 			int Temp ;
 			Temp = ConnectNamedPipe( clientPipeHandle, IntPtr.Zero ); 
-			// Any result other than 1 ends the call without sending anything.
-			if( Temp != 1 ) 
+			// A client that connected before the call gives 0 with ERROR_PIPE_CONNECTED; any other
+			// result than 1 ends the call without sending anything.
+			if( Temp != 1 && Marshal.GetLastWin32Error() != ERROR_PIPE_CONNECTED ) 
 			{ 
+				clientPipeHandle.Close();
 				return ;
 			}
-			// isAsync is true to match the FILE_FLAG_OVERLAPPED flag the pipe was created with.
+			// isAsync is false, as the pipe was created without FILE_FLAG_OVERLAPPED.
 			FileStream fStream = new FileStream( clientPipeHandle, 
-				FileAccess.ReadWrite, CImportContact.BUFFER_SIZE, true );  
+				FileAccess.ReadWrite, CImportContact.BUFFER_SIZE, false );  
 			string sCounter = Convert.ToString(GuidArrCont.Length);
 			string msg = null;
-			string sSendData = null;
+			// With no contacts only the END marker goes out.
+			string sSendData = (GuidArrCont.Length == 0) ? CImportContact.END : null;
 			string strConsolidated ;
 
 			// For a lookup transfer in the contact detail view, only "ContactDetailView$" is sent,
@@ -180,6 +184,7 @@ namespace PxAct7PluginEx
 				{
 					string threeThreeSVW = "ContactDetailView" + CImportContact.END;
 					Write( fStream, threeThreeSVW ,-1); 
+					fStream.Close();
 					return ;
 				}
 			}		
@@ -212,6 +217,7 @@ namespace PxAct7PluginEx
 					
 			}
 			Write( fStream, sSendData, -1 );
+			fStream.Close();
 						
 		} // end of function
 	} // end class

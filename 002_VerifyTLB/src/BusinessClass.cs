@@ -192,6 +192,7 @@ namespace VerifyTLB
                 }
 
                 strExcelExePath = key.GetValue(null) as string;
+                key.Close();
 
                 // The early return here happens only when logging is on; without a logger, a null
                 // path goes on to File.Exists, which yields false, so the result is still -1.
@@ -305,8 +306,8 @@ namespace VerifyTLB
                 Process p = new System.Diagnostics.Process();
                 p.StartInfo.UseShellExecute = true;
 
-                // Only 11, 12 and 14 have a config key; for any other version the path stays null
-                // and starting the process then throws.
+                // Only 11, 12 and 14 have a config key; for any other version there is no link
+                // to open.
                 if (m_nExcelVer == 11)
                 {
                     // These three keys must exist in the app config for the matching version.
@@ -324,8 +325,11 @@ namespace VerifyTLB
 
                 }
 
-                p.StartInfo.FileName = sFilePath;
-                p.Start();
+                if (sFilePath != null)
+                {
+                    p.StartInfo.FileName = sFilePath;
+                    p.Start();
+                }
             }
 
         }
@@ -376,6 +380,7 @@ namespace VerifyTLB
                         // InstallRoot is the folder that holds one subfolder per installed
                         // runtime.
                         val = key.GetValue("InstallRoot") as string;
+                        key.Close();
 
                         // Folders are checked in the order the file system gives, so with several
                         // runtimes installed the first qualifying one wins, not always the newest.
@@ -652,6 +657,7 @@ namespace VerifyTLB
                     if (key != null)
                     {
                         val = key.GetValue("InstallRoot") as string;
+                        key.Close();
 
                         // Uses the same folder scan as IsDOTNetInstalled, so both stop at the same
                         // runtime folder when each holds both files.

@@ -136,8 +136,8 @@ namespace VerifyTLB
         }
 
         /// <summary>
-        /// When the file reaches 512000 bytes it is copied to a name ending in 1.log, overwriting
-        /// any earlier copy, then deleted and reopened empty.
+        /// When the file reaches 512000 bytes it is closed, copied to a name ending in 1.log,
+        /// overwriting any earlier copy, then deleted and reopened empty.
         /// </summary>
         private bool CheckFileSizeNOverRoll(string sLogFile)
         {
@@ -156,8 +156,9 @@ namespace VerifyTLB
                         // equal the source.
                         sLogFile1 = sLogFile1.Replace(".log", "1.log");
 
-                        File.Copy(sLogFile, sLogFile1, true);
+                        // Closed first: the open writer would keep the copy from reading it.
                         this.CloseLog();
+                        File.Copy(sLogFile, sLogFile1, true);
 
                         objFileInfo.Delete();
                         this.OpenLog();
@@ -167,6 +168,11 @@ namespace VerifyTLB
             }
             catch
             {
+                // A failed copy leaves the file as it was; writing goes on in it.
+                if (!m_bLogFileOpen)
+                {
+                    this.OpenLog();
+                }
                 return false;
             }
         }
