@@ -78,7 +78,7 @@ namespace PxAct7PluginEx
 		private void Write(FileStream fStream, string message, int nMessage) 
 		{ 
 			char [] cPipeSpec = new char[2];
-			cPipeSpec [0] = '|';
+			cPipeSpec [0] = CImportContact.PIPE;
 			cPipeSpec [1] = ' ';
 
 			// Any value but -1 sends that number in place of message.
@@ -157,11 +157,11 @@ namespace PxAct7PluginEx
 		}
 		public void SendDatasToClient(SafeFileHandle clientPipeHandle,ref Guid [] GuidArrCont,bool bCurrCont)
 		{
-			int Temp ;
-			Temp = ConnectNamedPipe( clientPipeHandle, IntPtr.Zero ); 
+			int nConnected ;
+			nConnected = ConnectNamedPipe( clientPipeHandle, IntPtr.Zero ); 
 			// A client that connected before the call gives 0 with ERROR_PIPE_CONNECTED; any other
 			// result than 1 ends the call without sending anything.
-			if( Temp != 1 && Marshal.GetLastWin32Error() != ERROR_PIPE_CONNECTED ) 
+			if( nConnected != 1 && Marshal.GetLastWin32Error() != ERROR_PIPE_CONNECTED ) 
 			{ 
 				clientPipeHandle.Close();
 				return ;
@@ -182,8 +182,7 @@ namespace PxAct7PluginEx
 				string sCurView = ACTAPP.CurrentViewName;
 				if(sCurView.CompareTo ("Act.UI.IContactDetailView")==0)
 				{
-					string threeThreeSVW = "ContactDetailView" + CImportContact.END;
-					Write( fStream, threeThreeSVW ,-1); 
+					Write( fStream, "ContactDetailView" + CImportContact.END ,-1); 
 					fStream.Close();
 					return ;
 				}
@@ -192,8 +191,7 @@ namespace PxAct7PluginEx
 			// Two contacts give "id1|id2|$".
 			for(int cdx=0;cdx<GuidArrCont.Length;cdx++)
 			{
-				Guid sqsid = GuidArrCont[cdx];
-				strConsolidated =  sqsid.ToString () ;
+				strConsolidated =  GuidArrCont[cdx].ToString () ;
 				msg = strConsolidated;
 					
 				msg += CImportContact.PIPE;

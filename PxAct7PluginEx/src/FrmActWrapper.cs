@@ -222,7 +222,7 @@ namespace PxAct7PluginEx
 				string sMessage = lblData.Text; 
 				string [] arrayMsg;
 				char [] cPipeSpec = new char[1];
-				cPipeSpec[0] = '|';
+				cPipeSpec[0] = FrmActWrapper.PIPE;
 				// An empty label splits into one empty field, which matches no command.
 				arrayMsg = sMessage.Split(cPipeSpec);
 
@@ -459,8 +459,8 @@ namespace PxAct7PluginEx
 				{
 					// Reached only after GETDATA has set m_NewContact. Otherwise nothing is
 					// attached and false is returned.
-					Act.Framework.SupplementalFiles.AttachmentMate attachmentMateString= Act.Framework.SupplementalFiles.AttachmentMate.LinkedOriginal;
-					Act.Framework.SupplementalFiles.Attachment  attachment = ACTFM.SupplementalFileManager.CreateAttachment(attachmentMateString,csAttachmentFile ,csFile,false);
+					Act.Framework.SupplementalFiles.AttachmentMate attachmentMate= Act.Framework.SupplementalFiles.AttachmentMate.LinkedOriginal;
+					Act.Framework.SupplementalFiles.Attachment  attachment = ACTFM.SupplementalFileManager.CreateAttachment(attachmentMate,csAttachmentFile ,csFile,false);
 					ACTFM.Histories.CreateHistory(ACTFM.Contacts.GetContactAsContactList(m_NewContact),System.Guid.Empty,new Act.Framework.Histories.HistoryType(Act.Framework.Histories.SystemHistoryType.Attachment),false,DateTime.Now,DateTime.Now,csAttachmentFile,string.Empty,attachment);
 
 					return true;
@@ -859,8 +859,8 @@ namespace PxAct7PluginEx
 		{
 			Act.Framework.Activities.ActivityType	actTyp;
 			Act.Framework.Activities.ActivityTemplate actyTemp ;
-			Act.Framework.CalendarDelegates.CalendarDelegateGrantor act = null;
-			Act.Framework.CalendarDelegates.CalendarDelegateManager  actpsn = ACTFM.CalendarDelegates ;
+			Act.Framework.CalendarDelegates.CalendarDelegateGrantor delegateGrantor = null;
+			Act.Framework.CalendarDelegates.CalendarDelegateManager  delegateManager = ACTFM.CalendarDelegates ;
 			string strEventTyp =null;
 			string strRegarding;
 			string sLocation =null;
@@ -873,7 +873,7 @@ namespace PxAct7PluginEx
 			Act.Framework.Contacts.Contact contact;
 
 			System.Guid [] GuidArrCont = new System.Guid[1];
-			Guid ltrGuid = new Guid ();
+			Guid accessorGuid = new Guid ();
 			// Fields by position: 1 contact SysID, 2 accessor id of the delegate grantor, 3
 			// activity type, 4 organizer flag, 5 regarding, 6 timeless flag, 7 start, 8 end, 9
 			// location, 10 priority, 11 alarm lead minutes.
@@ -883,8 +883,8 @@ namespace PxAct7PluginEx
 				(null,GuidArrCont);
 			contact = ContList[0];
 
-			ltrGuid = new Guid(strAcvtyStngs[2]);
-			act = actpsn.GetCalendarDelegateGrantorByAccessorId(ltrGuid);
+			accessorGuid = new Guid(strAcvtyStngs[2]);
+			delegateGrantor = delegateManager.GetCalendarDelegateGrantorByAccessorId(accessorGuid);
 			
 			
 			
@@ -895,7 +895,7 @@ namespace PxAct7PluginEx
 			// Convert.ToBoolean accepts only "True" or "False" in any case, so "1" throws.
 			bOrgnzr = Convert.ToBoolean (strAcvtyStngs[4]);
 			if( bOrgnzr == true )
-				actyTemp .Organizer =act;
+				actyTemp .Organizer =delegateGrantor;
 			
 			strRegarding = strAcvtyStngs[5];
 			actyTemp.Regarding =strRegarding;
