@@ -128,8 +128,7 @@ namespace PxAct7PluginEx
 			clientPipeHandle = InitializePipeConn();
 			GetCurrentContact (ref cContact);
 			Guid [] GuidArrCont = new Guid [1];
-			System.Guid GuidSysid = cContact.ID ;
-			GuidArrCont [0] = GuidSysid ;
+			GuidArrCont [0] = cContact.ID ;
 			SendDatasToClient(clientPipeHandle,ref GuidArrCont,true);
 		}
 
@@ -142,13 +141,10 @@ namespace PxAct7PluginEx
 			try
 			{
 				int nCount = cList.Count ;
-				Guid GuidSysid ;
 				for(int nCds=0;nCds<nCount;nCds++)
 				{
 					
-					Act.Framework.Contacts.Contact contact1 = cList [nCds];
-					GuidSysid = contact1.ID ;
-					GuidArrCont[nCds] = GuidSysid ; 
+					GuidArrCont[nCds] = cList [nCds].ID ; 
 				}
 			}
 			catch(System.Exception)
@@ -169,11 +165,9 @@ namespace PxAct7PluginEx
 			// isAsync is false, as the pipe was created without FILE_FLAG_OVERLAPPED.
 			FileStream fStream = new FileStream( clientPipeHandle, 
 				FileAccess.ReadWrite, CImportContact.BUFFER_SIZE, false );  
-			string sCounter = Convert.ToString(GuidArrCont.Length);
 			string msg = null;
 			// With no contacts only the END marker goes out.
 			string sSendData = (GuidArrCont.Length == 0) ? CImportContact.END : null;
-			string strConsolidated ;
 
 			// For a lookup transfer in the contact detail view, only "ContactDetailView$" is sent,
 			// with no SysIDs. SendCurrContToClient skips this check.
@@ -191,8 +185,7 @@ namespace PxAct7PluginEx
 			// Two contacts give "id1|id2|$".
 			for(int cdx=0;cdx<GuidArrCont.Length;cdx++)
 			{
-				strConsolidated =  GuidArrCont[cdx].ToString () ;
-				msg = strConsolidated;
+				msg = GuidArrCont[cdx].ToString () ;
 					
 				msg += CImportContact.PIPE;
 								

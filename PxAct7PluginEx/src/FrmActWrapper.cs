@@ -366,7 +366,6 @@ namespace PxAct7PluginEx
 		{
 			string [] arrayMsgGuid ;
 			int nCounter ;
-			System.Guid TempGuid ;
 			System.Guid[] GuidArrCont;
 			Act.Framework.Contacts.ContactList cList ;
 			if(sGuids.Length == 0) 
@@ -390,8 +389,7 @@ namespace PxAct7PluginEx
 					// "". This break therefore ends the loop after the last id.
 					if(arrayMsgGuid [nCounter] == "")
 						break ;
-					TempGuid = new System.Guid (arrayMsgGuid [nCounter]);
-					GuidArrCont[nCounter] = TempGuid;
+					GuidArrCont[nCounter] = new System.Guid (arrayMsgGuid [nCounter]);
 					// The array gains one id per pass and unfilled slots stay empty Guids, so each
 					// pass looks up every id read so far.
 					cList = ACTFM.Contacts.GetContactsByID(null,GuidArrCont);
@@ -425,8 +423,7 @@ namespace PxAct7PluginEx
 				if(!ACTFM.IsLoggedOn)
 					return string .Empty;
 				
-				string  csDBPath = ACTFM.ActDatabase.DatabasePath ;
-				return csDBPath ;
+				return ACTFM.ActDatabase.DatabasePath ;
 			}
 			catch
 			{
@@ -490,10 +487,8 @@ namespace PxAct7PluginEx
 
 
 				Act.Framework.Contacts.Contact contact = null;
-				System.Guid tempGuid = new System.Guid(sGuid);
-				
 				System.Guid [] GuidArrCont = new Guid[1];
-				GuidArrCont[0] = tempGuid;
+				GuidArrCont[0] = new System.Guid(sGuid);
 				Act.Framework.Contacts.ContactList cList = ACTFM.Contacts.GetContactsByID(null,GuidArrCont );
 				// An unknown SysID leaves contact null, and it is still passed to the UI calls
 				// below.
@@ -545,10 +540,8 @@ namespace PxAct7PluginEx
 				if(!ACTFM.IsLoggedOn)
 					return false;
 				Act.Framework.Contacts.Contact contact = null;
-				System.Guid tempGuid = new System.Guid(sGuid);
-				
 				System.Guid [] GuidArrCont = new Guid[1];
-				GuidArrCont[0] = tempGuid;
+				GuidArrCont[0] = new System.Guid(sGuid);
 				Act.Framework.Contacts.ContactList cList = ACTFM.Contacts.GetContactsByID(null,GuidArrCont );
 				if(cList.Count >= 1)
 				{
@@ -664,16 +657,14 @@ namespace PxAct7PluginEx
 			// returned. True is also returned when no instance is found.
 			try
 			{
-				string sGuidActual = m_ActyList[0].ActivityId.ToString();
+				System.Guid GuidActual = m_ActyList[0].ActivityId;
 				if(ACTAPP == null || ACTFM == null)
 					return false;
 				if(!ACTFM.IsLoggedOn)
 					return false;
-				System.Guid TempGuid = new System.Guid(sGuidActual);
-				
 				// This local array hides the GuidArrActy field.
 				System.Guid [] GuidArrActy = new Guid[1];
-				GuidArrActy[0] = TempGuid;
+				GuidArrActy[0] = GuidActual;
 				Act.Framework.Activities.ActivityList aList = ACTFM.Activities.GetActivityInstancesByActivityId(GuidArrActy );
 				if(aList.Count > 0)
 				{
@@ -702,9 +693,8 @@ namespace PxAct7PluginEx
 					return 0;
 				if(!ACTFM.IsLoggedOn)
 					return 0;
-				System.Guid TempGuid = new System.Guid(sGuid);		
 				System.Guid [] GuidArrActy = new Guid[1];
-				GuidArrActy[0] = TempGuid;
+				GuidArrActy[0] = new System.Guid(sGuid);
 				Act.Framework.Activities.ActivityList aList = ACTFM.Activities.GetActivityInstancesByActivityId(GuidArrActy );
 				DialogResult objActivityConfirm;
 				if(aList.Count > 0)
@@ -842,8 +832,7 @@ namespace PxAct7PluginEx
 					return string.Empty  ;
 				if(!ACTFM.IsLoggedOn)
 					return  string .Empty ;
-				string login = ACTFM.CurrentUser.UserLogOn.ToString()  ;
-				return login;
+				return ACTFM.CurrentUser.UserLogOn.ToString()  ;
 			}
 			catch 
 			{
@@ -877,8 +866,7 @@ namespace PxAct7PluginEx
 			// Fields by position: 1 contact SysID, 2 accessor id of the delegate grantor, 3
 			// activity type, 4 organizer flag, 5 regarding, 6 timeless flag, 7 start, 8 end, 9
 			// location, 10 priority, 11 alarm lead minutes.
-			System.Guid TempGuid = new System.Guid(strAcvtyStngs[1]);
-			GuidArrCont[0] = TempGuid;
+			GuidArrCont[0] = new System.Guid(strAcvtyStngs[1]);
 			Act.Framework.Contacts.ContactList ContList = ACTFM.Contacts.GetContactsByID 
 				(null,GuidArrCont);
 			contact = ContList[0];
@@ -949,7 +937,7 @@ namespace PxAct7PluginEx
 			// Loads the instances of the last added activity for SHOWACTIVITY. Before any
 			// ADDACTIVITY this queries the empty Guid.
 			m_ActyList = ACTFM.Activities.GetActivityInstancesByActivityId(GuidArrActy );
-			Act.Framework.Activities.ActivityList ac = ACTFM.Activities.GetAlarmedActivities();
+			ACTFM.Activities.GetAlarmedActivities();
 		}
 
 		private void FrmActWrapper_Load_1(object sender, System.EventArgs e)
