@@ -92,12 +92,6 @@ namespace VerifyTLB
                 string sTLB_NOT_REGISTERED = "TYPE_E_LIBNOTREGISTERED";
                 string sTLB_CORRUPTED = "8001010a.";
 
-                string sErrNum;
-                string sErrMsg;
-
-                sErrNum = sTLB_NOT_REGISTERED;
-                sErrMsg = sTLB_CORRUPTED;
-
                 string sEXP_MSG = "Error: ";
                 sEXP_MSG += e.Message;
                 sEXP_MSG += " Line: ";
@@ -111,7 +105,7 @@ namespace VerifyTLB
 
                 // Returns -2 when either marker appears and -1 otherwise; Program.Main offers the
                 // download page only for -2.
-                if (sEXP_MSG.Contains(sErrNum) || sEXP_MSG.Contains(sErrMsg))
+                if (sEXP_MSG.Contains(sTLB_NOT_REGISTERED) || sEXP_MSG.Contains(sTLB_CORRUPTED))
                 {
                     return -2;
                 }
@@ -206,10 +200,7 @@ namespace VerifyTLB
 
                 }
 
-                bool res;
-                res = System.IO.File.Exists(strExcelExePath);   
-
-                if (res == false)
+                if (!System.IO.File.Exists(strExcelExePath))
                 {
                     return -1;
                 }
@@ -362,15 +353,11 @@ namespace VerifyTLB
                 {
                     m_PxLog.WL("--- IsDOTNetInstalled CLD ---");
                 }
-                string strDOTNETDownloadPath;
                 RegistryKey baseKey;
                 RegistryKey key;
                 
 
                 baseKey = Registry.LocalMachine;
-
-                // Read here but not used in this method.
-                strDOTNETDownloadPath = ConfigurationSettings.AppSettings["DOTNETDownloadPath"];
 
                 if (baseKey != null)
                 {
@@ -648,9 +635,6 @@ namespace VerifyTLB
 
                 baseKey = Registry.LocalMachine;
 
-                string strDOTNETDownloadPath;
-                strDOTNETDownloadPath = ConfigurationSettings.AppSettings["DOTNETDownloadPath"];
-
                 if (baseKey != null)
                 {
                     key = baseKey.OpenSubKey(@"SOFTWARE\Microsoft\.NETFramework");
@@ -662,14 +646,14 @@ namespace VerifyTLB
                         // Uses the same folder scan as IsDOTNetInstalled, so both stop at the same
                         // runtime folder when each holds both files.
                         string[] strFolders = Directory.GetDirectories(val);
-                        string strRegAsmPath;
-                        strRegAsmPath = "RegAsm.exe";
+                        string strRegAsmFileName;
+                        strRegAsmFileName = "RegAsm.exe";
 
                         for (int i = 0; i < strFolders.Length; i++)
                         {
                             string s = strFolders[i];
                             s = s + "\\";
-                            s += strRegAsmPath;
+                            s += strRegAsmFileName;
 
                             if (File.Exists(s))
                             {
@@ -734,9 +718,7 @@ namespace VerifyTLB
                     m_PxLog.WL("-- Exception Rsd in GetRegAsmPath -- " + sEXP_MSG);
                 }
 
-                string sRetStr = null;
-
-                return sRetStr;
+                return null;
             }
         }
 
