@@ -13,8 +13,8 @@ namespace PxAct7PluginEx
 		/// <summary>
 		/// Markers of the pipe reply: every SysID ends with PIPE, and END follows the last one.
 		/// </summary>
-		public const char PIPE = '|'; //#00
-		public const string END = "$"; // #01
+		public const char PIPE = '|';
+		public const string END = "$";
 
 		[DllImport("kernel32.dll", SetLastError=true)]
 		public static extern SafeFileHandle CreateNamedPipe(
